@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public class EpisodeInfo
+{
+    public string movie_image;
+}

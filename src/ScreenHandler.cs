@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class ScreenHandler : MonoBehaviour
+{
+    public bool blnFirstCatLoad;
+    public Transform CatchupDateListing_Parent;
+    public GameObject CatchupChannelListPanel;
+}

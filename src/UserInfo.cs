@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class UserInfo
+{
+    public string username;
+    public string password;
+}
