@@ -4,7 +4,6 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
-using OneP.InfinityScrollView;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -45,25 +44,20 @@ public class PlayerTests : IDisposable
         return File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory, "images", name));
     }
 
-    private T Row<T>(InfinityScrollView view, int row)
-    {
-        return Scene.Row<T>(view, row);
-    }
-
     [Fact]
     public void CatchupChannelGridShowsFiveARowAndCachesIcons()
     {
         scene.CatchupCat.Reload();
 
-        IPTVCatchupCatItems first = Row<IPTVCatchupCatItems>(scene.CatchupCat.verticleScroll, 0);
-        IPTVCatchupCatItems second = Row<IPTVCatchupCatItems>(scene.CatchupCat.verticleScroll, 1);
+        IPTVCatchupCatItems first = Scene.Row<IPTVCatchupCatItems>(scene.CatchupCat.verticleScroll, 0);
+        IPTVCatchupCatItems second = Scene.Row<IPTVCatchupCatItems>(scene.CatchupCat.verticleScroll, 1);
         Assert.Equal("\uFEAD\uFE8E\uFE92\uFEA7\uFEF7\uFE8D \uFE93\uFE8E\uFEE8\uFED7", first.text1.text);
         Assert.Equal("BBC ONE", first.text2.text);
         Assert.Same(first.spriteDefault, first.avatar3.sprite);
         Assert.Same(first.spriteDefault, first.avatar5.sprite);
         Assert.Equal("NAT GEO WILD", second.text2.text);
         Assert.False(second.item3.activeSelf);
-        Assert.False(Row<IPTVCatchupCatItems>(scene.CatchupCat.verticleScroll, 2).gameObject.activeSelf);
+        Assert.False(Scene.Row<IPTVCatchupCatItems>(scene.CatchupCat.verticleScroll, 2).gameObject.activeSelf);
 
         string cached = Path.Combine(Application.persistentDataPath, "http127001" + port + "channel2png.png");
         Assert.Equal(Placeholder("channel2.png"), File.ReadAllBytes(cached));
@@ -79,7 +73,7 @@ public class PlayerTests : IDisposable
         oldDate.transform.SetParent(game.ScreenHandlerInstance.CatchupDateListing_Parent);
         scene.CatchupCat.Reload();
 
-        Row<IPTVCatchupCatItems>(scene.CatchupCat.verticleScroll, 1).OnPlayButtonClick2();
+        Scene.Row<IPTVCatchupCatItems>(scene.CatchupCat.verticleScroll, 1).OnPlayButtonClick2();
 
         Assert.Same(scene.CatchupCat.TCatchupCat[6], game.currentAvailableChannel);
         Assert.False(oldDate.activeSelf);
@@ -87,7 +81,7 @@ public class PlayerTests : IDisposable
         Assert.Equal("<size=50>CATCH UP | </size> nat geo wild", game.UIControllerInstance.CatchupChannelHeading.text);
         Assert.Equal(1007, scene.Catchup.streamid);
         Assert.Equal(2, scene.Catchup.TCatchupCat.Count);
-        IPTVCatchupItems programmes = Row<IPTVCatchupItems>(scene.Catchup.verticleScroll, 0);
+        IPTVCatchupItems programmes = Scene.Row<IPTVCatchupItems>(scene.Catchup.verticleScroll, 0);
         Assert.Equal("WILDLIFE HOUR", programmes.title1.text);
         Assert.Equal("OCEAN GIANTS", programmes.title2.text);
     }
@@ -98,10 +92,10 @@ public class PlayerTests : IDisposable
         game.CurrentUserData.user_info.password = "wrong";
         scene.CatchupCat.Reload();
 
-        Row<IPTVCatchupCatItems>(scene.CatchupCat.verticleScroll, 0).OnPlayButtonClick1();
+        Scene.Row<IPTVCatchupCatItems>(scene.CatchupCat.verticleScroll, 0).OnPlayButtonClick1();
 
         Assert.Empty(scene.Catchup.TCatchupCat);
-        Assert.False(Row<IPTVCatchupItems>(scene.Catchup.verticleScroll, 0).item1.activeSelf);
+        Assert.False(Scene.Row<IPTVCatchupItems>(scene.Catchup.verticleScroll, 0).item1.activeSelf);
     }
 
     [Fact]
@@ -116,8 +110,8 @@ public class PlayerTests : IDisposable
 
         scene.Catchup.Reload();
 
-        IPTVCatchupItems first = Row<IPTVCatchupItems>(scene.Catchup.verticleScroll, 0);
-        IPTVCatchupItems second = Row<IPTVCatchupItems>(scene.Catchup.verticleScroll, 1);
+        IPTVCatchupItems first = Scene.Row<IPTVCatchupItems>(scene.Catchup.verticleScroll, 0);
+        IPTVCatchupItems second = Scene.Row<IPTVCatchupItems>(scene.Catchup.verticleScroll, 1);
         Assert.Equal("CAFÉ TALK", first.title1.text);
         Assert.Equal("08:30 - 09:15", first.time1.text);
         Assert.Equal("NEWS", first.title2.text);
@@ -129,8 +123,8 @@ public class PlayerTests : IDisposable
     public void PlayingAProgrammePlaysItsTimeshiftUrl()
     {
         scene.CatchupCat.Reload();
-        Row<IPTVCatchupCatItems>(scene.CatchupCat.verticleScroll, 1).OnPlayButtonClick2();
-        IPTVCatchupItems programmes = Row<IPTVCatchupItems>(scene.Catchup.verticleScroll, 0);
+        Scene.Row<IPTVCatchupCatItems>(scene.CatchupCat.verticleScroll, 1).OnPlayButtonClick2();
+        IPTVCatchupItems programmes = Scene.Row<IPTVCatchupItems>(scene.Catchup.verticleScroll, 0);
 
         programmes.OnPlayButtonClick2();
 
@@ -151,11 +145,11 @@ public class PlayerTests : IDisposable
     {
         scene.Episodes.Reload();
 
-        IPTVEpisodeItems first = Row<IPTVEpisodeItems>(scene.Episodes.verticleScroll, 0);
+        IPTVEpisodeItems first = Scene.Row<IPTVEpisodeItems>(scene.Episodes.verticleScroll, 0);
         Assert.Equal("EPISODE 1 - THE START", first.text1.text);
         Assert.Equal(Placeholder("episode1.png"), first.avatar1.sprite.texture.EncodeToPNG());
         Assert.Equal(Placeholder("cover.png"), first.avatar4.sprite.texture.EncodeToPNG());
-        Assert.False(Row<IPTVEpisodeItems>(scene.Episodes.verticleScroll, 1).item4.activeSelf);
+        Assert.False(Scene.Row<IPTVEpisodeItems>(scene.Episodes.verticleScroll, 1).item4.activeSelf);
     }
 
     [Fact]
@@ -163,7 +157,7 @@ public class PlayerTests : IDisposable
     {
         scene.Episodes.Reload();
 
-        Row<IPTVEpisodeItems>(scene.Episodes.verticleScroll, 1).OnPlayButtonClick3();
+        Scene.Row<IPTVEpisodeItems>(scene.Episodes.verticleScroll, 1).OnPlayButtonClick3();
 
         Assert.Same(scene.Episodes.Episode[6], game.currentEpisodes);
         Assert.Equal(url + "/series/demo/demo123/5007.mp4", game.UMP_Live.Path);

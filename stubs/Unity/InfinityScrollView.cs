@@ -36,10 +36,10 @@ namespace OneP.InfinityScrollView
         {
             for (int i = 0; i < transform.childCount; i++)
             {
-                GameObject row = transform.GetChild(i).gameObject;
-                if (row.activeSelf)
+                InfinityBaseItem row = transform.GetChild(i).gameObject.GetComponent<InfinityBaseItem>();
+                if (row.gameObject.activeSelf)
                 {
-                    row.GetComponent<InfinityBaseItem>().Reload(this, row.GetComponent<InfinityBaseItem>().Index);
+                    row.Reload(this, row.Index);
                 }
             }
         }
