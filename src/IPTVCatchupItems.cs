@@ -62,7 +62,7 @@ public class IPTVCatchupItems : InfinityBaseItem
         GameController.Instance.UIControllerInstance.PlayerProgressBar.SetActive(true);
         GameController.Instance.UIControllerInstance.PlayerErrorText.SetActive(false);
         double minutes = (Convert.ToDateTime(IPTVInfinityCatchup.Instance.TCatchupCat[Index * 2 + itemNo].end) - Convert.ToDateTime(IPTVInfinityCatchup.Instance.TCatchupCat[Index * 2 + itemNo].start)).TotalMinutes;
-        TimeSpan time = TimeSpan.FromMilliseconds((Convert.ToDateTime(IPTVInfinityCatchup.Instance.TCatchupCat[Index * 2 + itemNo].end) - Convert.ToDateTime(IPTVInfinityCatchup.Instance.TCatchupCat[Index * 2 + itemNo].start)).TotalMilliseconds);
+        TimeSpan time = Convert.ToDateTime(IPTVInfinityCatchup.Instance.TCatchupCat[Index * 2 + itemNo].end) - Convert.ToDateTime(IPTVInfinityCatchup.Instance.TCatchupCat[Index * 2 + itemNo].start);
         GameController.Instance.UIControllerInstance.MediaTotalTimeCat.text = string.Format("{0:D2}:{1:D2}:{2:D2}", time.Hours, time.Minutes, time.Seconds);
         string dateValue = Convert.ToDateTime(IPTVInfinityCatchup.Instance.TCatchupCat[Index * 2 + itemNo].start).ToString("yyyy-MM-dd:HH-mm");
         GameController.Instance.UMP_Live.Path = CreateLiveVideoURL(minutes.ToString() + "/" + dateValue + "/" + IPTVInfinityCatchup.Instance.streamid.ToString(), "timeshift");
